@@ -1,0 +1,9 @@
+namespace Cyviza.Common
+{
+    public enum ActionResult
+    {
+        Success,
+        Failure,
+        Cancelled
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+using Autofac;
+using Cyviza.Common.Persistence;
+
+namespace Cyviza.Common.Autofac
+{
+    public static class AutofacTools
+    {
+        public static void RegisterPersistingClass<T>(ContainerBuilder builder) where T : class, new()
+        {
+            RegisterPersistingClass<T>(builder, () => new T());
+        }
+
+        public static void RegisterPersistingClass<T>(ContainerBuilder builder, Func<T> getNewInstance) where T : class, new()
+        {
+            builder.Register<T>(c =>
+                {
+                    T obj = c.Resolve<DataContractPersister<T>>().Instance;
+
+                    if (obj == null)
+                    {
+                        obj = getNewInstance();
+                    }
+
+                    return obj;
+                }).As<T>();
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Cyviza.Common
+{
+    public interface IReloadable
+    {        
+        void Reload();
+    }
+}

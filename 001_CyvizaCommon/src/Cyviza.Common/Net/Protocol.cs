@@ -1,0 +1,8 @@
+namespace Cyviza.Common.Net
+{
+    public enum Protocol
+    {
+        Http,
+        Https
+    }
+}

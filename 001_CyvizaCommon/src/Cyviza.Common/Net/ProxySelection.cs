@@ -1,0 +1,9 @@
+namespace Cyviza.Common.Net
+{
+    public enum ProxySelection
+    {
+        NoProxy,
+        SystemProxy,
+        CustomProxy
+    }
+}

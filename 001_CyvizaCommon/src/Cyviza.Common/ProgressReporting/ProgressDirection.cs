@@ -1,0 +1,8 @@
+namespace Cyviza.Common.ProgressReporting
+{
+    public enum ProgressDirection
+    {
+        Forward,
+        Backward
+    }
+}

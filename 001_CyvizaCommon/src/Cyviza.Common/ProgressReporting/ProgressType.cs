@@ -1,0 +1,9 @@
+namespace Cyviza.Common.ProgressReporting
+{
+    public enum ProgressType
+    {
+        Undefined,
+        FileTransfer,
+        Installation
+    }
+}

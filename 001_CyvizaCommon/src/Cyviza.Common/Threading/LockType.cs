@@ -1,0 +1,8 @@
+namespace Cyviza.Common.Threading
+{
+    public enum LockType
+    {
+        Read,
+        Write
+    }
+}

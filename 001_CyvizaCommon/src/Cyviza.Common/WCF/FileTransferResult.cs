@@ -1,0 +1,8 @@
+namespace Cyviza.Common.WCF
+{
+    public enum FileTransferResult
+    {
+        Success,
+        Cancelled
+    }
+}

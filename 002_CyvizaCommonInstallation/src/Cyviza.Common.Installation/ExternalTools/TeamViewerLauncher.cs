@@ -1,0 +1,35 @@
+namespace Cyviza.Common.Installation.ExternalTools
+{
+    using System.Diagnostics;
+    using System.IO;
+    using NLog;
+
+    /// <summary>
+    /// Provides a class able to launch the CYVIZA TeamViewer application.
+    /// </summary>
+    public class TeamViewerLauncher : ExternalToolBase
+    {
+        private static readonly Logger _log = LogManager.GetCurrentClassLogger();
+
+        /// <summary>
+        /// Determines whether it is possible to launch the TeamViewer application.
+        /// </summary>
+        /// <returns>True, if the application <i>Cyviza_Fernwartung.exe</i> exists, false otherwise.</returns>
+        public override bool CanLaunch()
+        {
+            var fwExe = Path.Combine(InstallerHelper.GetProductInstallDir(CyvizaProductCode.Basiskomponenten), "Cyviza_Fernwartung.exe");
+            return File.Exists(fwExe);
+        }
+
+        /// <summary>
+        /// Launches the CYVIZA TeamViewer application.
+        /// </summary>
+        /// <returns>The launched <see cref="Process"/>.</returns>
+        public override Process Launch()
+        {
+            var fwExe = Path.Combine(InstallerHelper.GetProductInstallDir(CyvizaProductCode.Basiskomponenten), "Cyviza_Fernwartung.exe");
+            var p = Process.Start(fwExe);
+            return p;
+        }
+    }
+}

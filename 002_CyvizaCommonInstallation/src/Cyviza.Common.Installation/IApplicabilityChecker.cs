@@ -1,0 +1,10 @@
+namespace Cyviza.Common.Installation
+{
+    public interface IApplicabilityChecker
+    {
+        /// <summary>
+        ///     Liefert die Applicability der zu prüfenden Komponente zurück.
+        /// </summary>
+        ComponentApplicability GetApplicability();
+    }
+}

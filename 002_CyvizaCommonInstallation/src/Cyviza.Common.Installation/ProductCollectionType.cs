@@ -1,0 +1,10 @@
+namespace Cyviza.Common.Installation
+{
+    public enum ProductCollectionType
+    {
+        Known,
+        Cached,
+        Remote,
+        Installed
+    }
+}

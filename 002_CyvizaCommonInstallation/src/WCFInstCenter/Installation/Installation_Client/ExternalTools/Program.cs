@@ -1,0 +1,10 @@
+namespace Cyviza.Common.Installation.ExternalTools
+{
+   public enum ExternalTool
+   {
+      RemoteControl,
+      Presentation,
+      ComponentChecker,
+      FileTransferManager 
+   }
+}

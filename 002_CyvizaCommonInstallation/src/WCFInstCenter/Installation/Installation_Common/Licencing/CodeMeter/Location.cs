@@ -1,0 +1,8 @@
+namespace Cyviza.Common.Installation.Licencing.CodeMeter
+{
+    public enum Location
+    {
+        Local,
+        LAN 
+    }
+}

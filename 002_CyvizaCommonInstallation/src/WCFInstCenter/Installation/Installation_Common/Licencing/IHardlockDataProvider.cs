@@ -1,0 +1,8 @@
+namespace Cyviza.Common.Installation.Licencing
+{
+   public interface IHardlockDataProvider
+   {
+      HardlockData GetHardlockData();
+   }
+
+}

@@ -1,0 +1,7 @@
+namespace Cyviza.Common.Installation.Licencing
+{
+   public enum LicenceRequirement
+   {
+      Unlicenced, LicenceRequired
+   }
+}

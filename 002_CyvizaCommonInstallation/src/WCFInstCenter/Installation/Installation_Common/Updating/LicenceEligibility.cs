@@ -1,0 +1,10 @@
+namespace Cyviza.Common.Installation.Updating
+{
+   public enum LicenceEligibility
+   {
+      Eligible,
+      ActiveLicenceChangeRequired,
+      LicenceUpdateRequired,
+      NoEligibleLicenceAvailable
+   }
+}

@@ -1,0 +1,8 @@
+namespace Cyviza.Common.Installation.Updating
+{
+   public enum OtherDownload
+   {
+      PriceList,
+
+   }
+}

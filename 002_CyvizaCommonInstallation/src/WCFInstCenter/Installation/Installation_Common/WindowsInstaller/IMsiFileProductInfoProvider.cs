@@ -1,0 +1,10 @@
+namespace Cyviza.Common.Installation.WindowsInstaller
+{
+   public interface IMsiFileProductInfoProvider
+   {
+      MsiProductInfo GetMsiProductInfo();
+
+      CyvizaMsiProductInfo GetCyvizaMsiProductInfo();
+   }
+
+}

@@ -1,0 +1,8 @@
+namespace Cyviza.Common.Installation
+{
+    public class ComponentApplicability
+    {
+        public ComponentRequirement Requirement     { get; set; }
+        public string               Reason          { get; set; }
+    }
+}
