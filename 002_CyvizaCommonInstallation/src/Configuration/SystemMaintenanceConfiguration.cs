@@ -5,7 +5,6 @@ namespace Cyviza.Common.Installation.Configuration
 
     using Cyviza.Common.Installation.Autofac.Modules;
     using Cyviza.Common.Net;
-    using Cyviza.Common.Serialization;
 
     [Serializable]
     [DataContract(Namespace = "")]

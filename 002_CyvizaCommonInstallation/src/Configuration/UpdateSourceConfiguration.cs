@@ -23,7 +23,7 @@ namespace Cyviza.Common.Installation.Configuration
         public bool IncludeBetaVersions { get; set; }
         [DataMember]
         public bool ReplicateIntoSharedFolder { get; set; }
-        [DataMember, DefaultValue(WcfProtocol.HTTPS)]
+        [DataMember, DefaultValue(WcfProtocol.Https)]
         public WcfProtocol PreferredWebserviceProtocol { get; set; }
 
         public UpdateSourceConfiguration()
@@ -33,13 +33,13 @@ namespace Cyviza.Common.Installation.Configuration
             WebServiceCredential = new ClearTextCredential();
             IncludeBetaVersions = false;
             ReplicateIntoSharedFolder = false;
-            PreferredWebserviceProtocol = WcfProtocol.HTTPS;
+            PreferredWebserviceProtocol = WcfProtocol.Https;
         }
 
         [OnDeserializing]
         private void OnDeserializing(StreamingContext context)
         {
-            PreferredWebserviceProtocol = WcfProtocol.HTTPS;
+            PreferredWebserviceProtocol = WcfProtocol.Https;
         }
     }
 }

@@ -6,12 +6,12 @@ namespace Cyviza.Common.Autofac
 {
     public static class AutofacTools
     {
-        public static void RegisterPersistingClass<T>(ContainerBuilder builder) where T : class, new()
+        public static void RegisterPersistingClass<T>(this ContainerBuilder builder) where T : class, new()
         {
             RegisterPersistingClass<T>(builder, () => new T());
         }
 
-        public static void RegisterPersistingClass<T>(ContainerBuilder builder, Func<T> getNewInstance) where T : class, new()
+        public static void RegisterPersistingClass<T>(this ContainerBuilder builder, Func<T> getNewInstance) where T : class, new()
         {
             builder.Register<T>(c =>
                 {

@@ -71,7 +71,7 @@ namespace Cyviza.Common.Installation.Updating
         {
             var productConsts = ProductConstsDictionary.Get(installationCandidate.CyvizaProductCode);
 
-            if (productConsts.LicenceRequirement == LicenceRequirement.None)
+            if (productConsts.LicenceRequirement == LicenceRequirement.Unlicenced)
             {
                 return LicenceEligibility.Eligible;
             }

@@ -87,7 +87,7 @@ namespace Cyviza.ControlCenter.Downloader
             UpdateSourceConfiguration conf = new UpdateSourceConfiguration();
             conf.WebServiceCredential.UserName = _options.UserName;
             conf.WebServiceCredential.Password = _options.Password;
-            conf.Source = ItemSource.Web;
+            conf.Source = ItemSource.WebService;
             b.RegisterInstance(conf).As<UpdateSourceConfiguration>();
             _container = b.Build();
         }

@@ -6,7 +6,6 @@ using System.ServiceModel.Channels;
 using Cyviza.Common.Net;
 using Cyviza.Common.Installation.Configuration;
 using Autofac.Features.OwnedInstances;
-using Cyviza.Common.Installation.Processing;
 using Autofac.Integration.Wcf;
 
 namespace Cyviza.Common.Installation.Updating.WCF

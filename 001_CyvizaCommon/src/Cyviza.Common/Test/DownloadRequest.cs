@@ -1,0 +1,11 @@
+using System.ServiceModel;
+
+namespace Cyviza.Common.Test
+{
+    [MessageContract]
+    public class DownloadRequest
+    {
+        [MessageBodyMember]
+        public string FileName { get; set; }
+    }
+}
