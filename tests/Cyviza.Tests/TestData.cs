@@ -13,9 +13,16 @@ namespace Cyviza.Tests
     /// <summary> Builds the files a shared folder holds: Cyviza MSI packages (msibuild) and licence zips. </summary>
     internal static class TestData
     {
+        private static readonly string RunFolder = Path.Combine(Path.GetTempPath(), "cyviza-tests-" + Guid.NewGuid().ToString("N"));
+
+        static TestData()
+        {
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) => Directory.Delete(RunFolder, true);
+        }
+
         public static string NewFolder()
         {
-            var folder = Path.Combine(Path.GetTempPath(), "cyviza-tests", Guid.NewGuid().ToString("N"));
+            var folder = Path.Combine(RunFolder, Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             return folder;
         }

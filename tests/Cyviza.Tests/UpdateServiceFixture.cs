@@ -77,7 +77,7 @@ namespace Cyviza.Tests
             return folder;
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             _service.Kill();
             _service.WaitForExit();

@@ -275,7 +275,7 @@ namespace Cyviza.Common.Installation.Updating.WCF
                 var context = c.Resolve<IComponentContext>();
                 return config =>
                 {
-                    return context.Resolve<WebServiceUpdatesProviderProxy>(new TypedParameter(typeof(UpdateSourceConfiguration), config));
+                    return new WebServiceUpdatesProviderProxy(config.WebServiceCredential, context.Resolve<Func<IUpdatesProviderControlService>>(), context.Resolve<Func<Owned<IUpdatesProviderStreamingService>>>());
                 };
             });
         }
