@@ -30,7 +30,7 @@ namespace Cyviza.UpdateService.StandIn
             var action = (context.Request.Headers["SOAPAction"] ?? string.Empty).Trim('"');
             var request = _encoderFactory.Encoder.ReadMessage(context.Request.InputStream, 65536, context.Request.ContentType);
 
-            Message reply;
+            Message reply = null;
             WcfFileTransfer transfer = null;
             try
             {
@@ -55,17 +55,17 @@ namespace Cyviza.UpdateService.StandIn
                         transfer = _folder.SelfUpdates.GetSelfDownloader();
                         break;
                     case "GetAvailableSelfVersion":
+                        reply = Message.CreateMessage(Version, action + "Response",
+                            Soap.Result("GetAvailableSelfVersion", typeof(Version), _folder.SelfUpdates.GetAvailableSelfVersion()));
                         break;
                     default:
                         throw new Exception("Unbekannte Operation " + action);
                 }
 
-                if (transfer == null && !action.EndsWith("/GetAvailableSelfVersion"))
+                if (reply == null && transfer == null)
                     throw new FileNotFoundException("Datei nicht vorhanden");
 
-                reply = transfer == null
-                    ? Message.CreateMessage(Version, action + "Response", Soap.Result("GetAvailableSelfVersion", typeof(Version), _folder.SelfUpdates.GetAvailableSelfVersion()))
-                    : TypedMessageConverter.Create(typeof(WcfFileTransfer), action + "Response").ToMessage(transfer, Version);
+                reply = reply ?? TypedMessageConverter.Create(typeof(WcfFileTransfer), action + "Response").ToMessage(transfer, Version);
             }
             catch (Exception ex)
             {
