@@ -5,9 +5,7 @@ using Cyviza.Common.Autofac.Modules;
 using Cyviza.Common.Installation;
 using Cyviza.Common.Installation.Autofac.Modules;
 using Cyviza.Common.Installation.Configuration;
-using Cyviza.Common.Installation.Licencing;
 using Cyviza.Common.Installation.Updating.WCF;
-using Cyviza.Common.Persistence;
 using Xunit;
 
 namespace Cyviza.Tests
@@ -52,9 +50,8 @@ namespace Cyviza.Tests
             foreach (var folder in new[] { InstallerConsts.RepositoryRootPath, InstallRoot, Path.Combine(Root, "msi") })
                 if (Directory.Exists(folder))
                     Directory.Delete(folder, true);
-            var seenBefore = new DataContractPersister<LicenceFilesSeenBeforeDictionaryV1>().FilePath;
-            if (File.Exists(seenBefore))
-                File.Delete(seenBefore);
+            if (File.Exists(InstallerConsts.LicenceFilesSeenBeforeFilePathV1))
+                File.Delete(InstallerConsts.LicenceFilesSeenBeforeFilePathV1);
         }
 
         public override void Dispose()

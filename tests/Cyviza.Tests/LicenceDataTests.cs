@@ -29,7 +29,7 @@ namespace Cyviza.Tests
         private static ProductLicenceInfo localLicence(ProductLicenceInfo licence)
         {
             TestData.LicenceZip(InstallerConsts.LicenceDataRepositoryPath, licence);
-            var seenBefore = new DataContractPersister<LicenceFilesSeenBeforeDictionaryV1> { Instance = new LicenceFilesSeenBeforeDictionaryV1() };
+            var seenBefore = new DataContractPersister<LicenceFilesSeenBeforeDictionaryV1>(InstallerConsts.LicenceFilesSeenBeforeFilePathV1) { Instance = new LicenceFilesSeenBeforeDictionaryV1() };
             seenBefore.Instance[SyncChecksumGenerator.SHA1String(new MemoryStream(Encoding.UTF8.GetBytes(licence.LicenceFileSHA1)))] = licence;
             seenBefore.Save();
             Directory.CreateDirectory(InstallerHelper.GetProductInstallDir(licence.CyvizaProductCode));

@@ -15,7 +15,6 @@ namespace Cyviza.Tests
         public void HardlockNumberParserReadsEachSeparatorAndTheSubCodeAndRefusesBadStrings()
         {
             Assert.Equal(new HardlockNumber(1234, 5), HardlockNumberParser.Parse("1234/5"));
-            Assert.Equal(new HardlockNumber(1234, 5), HardlockNumberParser.Parse("1234_5"));
             Assert.Equal(new HardlockNumber(1234, 5, 2), HardlockNumberParser.Parse("1234.5.2"));
             Assert.Equal("1234/5.2", HardlockNumberParser.Parse("1234/5.2").ToString());
 

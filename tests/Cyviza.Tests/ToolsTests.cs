@@ -24,19 +24,29 @@ namespace Cyviza.Tests
         }
 
         [Fact]
-        public void LaunchesAnExternalToolThatExistsAndRefusesOneThatDoesNot()
+        public void LaunchesEachExternalToolsOwnProgramAndRefusesOneThatDoesNot()
         {
-            var componentChecker = Path.Combine(_library.InstallRoot, "Basiskomponenten", "CyvizaCCGui_x86.exe");
-            Directory.CreateDirectory(Path.GetDirectoryName(componentChecker));
-            File.WriteAllText(componentChecker, "#!/bin/sh\ntouch launched\n");
-            File.SetUnixFileMode(componentChecker, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+            var basiskomponenten = Path.Combine(_library.InstallRoot, "Basiskomponenten");
+            Directory.CreateDirectory(basiskomponenten);
+            var programs = new[] { "CyvizaCCGui_x86.exe", "Cyviza_Fernwartung.exe", "Cyviza_Praesentation.exe" };
+            foreach (var program in programs)
+            {
+                File.WriteAllText(Path.Combine(basiskomponenten, program), "#!/bin/sh\ntouch \"$0.started\"\n");
+                File.SetUnixFileMode(Path.Combine(basiskomponenten, program), UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+            }
 
             using (var container = _library.Container(ItemSource.Disabled))
             {
                 var tools = container.Resolve<Func<ExternalTool, ExternalToolBase>>();
-                using (var process = tools(ExternalTool.ComponentChecker).Launch())
-                    process.WaitForExit();
-                Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(componentChecker), "launched")));
+                var launched = new[] { ExternalTool.ComponentChecker, ExternalTool.RemoteControl, ExternalTool.Presentation };
+                for (var i = 0; i < launched.Length; i++)
+                {
+                    Assert.True(tools(launched[i]).CanLaunch());
+                    using (var process = tools(launched[i]).Launch())
+                        process.WaitForExit();
+                    Assert.True(File.Exists(Path.Combine(basiskomponenten, programs[i] + ".started")));
+                    Assert.Equal(i + 1, Directory.GetFiles(basiskomponenten, "*.started").Length);
+                }
 
                 Assert.False(tools(ExternalTool.FileTransferManager).CanLaunch());
                 Assert.Throws<Exception>(() => tools(ExternalTool.FileTransferManager).Launch());

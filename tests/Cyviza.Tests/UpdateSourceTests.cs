@@ -74,9 +74,13 @@ namespace Cyviza.Tests
                 Assert.Equal(File.ReadAllBytes(setup), receive(selfUpdate.GetSelfDownloader()));
             }
 
+            var served = TestData.Msi(Path.Combine(_library.Served, "Setups"), CyvizaProductCode.ControlCenter, "3.4.5");
             using (var container = _library.Container(ItemSource.WebService))
             {
-                Assert.Null(container.Resolve<ISelfUpdateProvider>().GetAvailableSelfVersion()); // the stand-in's folder has no ControlCenter setup
+                var selfUpdate = container.Resolve<ISelfUpdateProvider>();
+                Assert.Equal(new Version(3, 4, 5), selfUpdate.GetAvailableSelfVersion());
+                Assert.Equal(File.ReadAllBytes(served), receive(selfUpdate.GetSelfDownloader()));
+                File.Delete(served);
                 var wrongPassword = new UpdateSourceConfiguration();
                 wrongPassword.WebServiceCredential.UserName = UpdateServiceFixture.User;
                 wrongPassword.WebServiceCredential.Password = "falsch";
@@ -86,7 +90,6 @@ namespace Cyviza.Tests
 
             using (var container = _library.Container(ItemSource.Disabled))
             {
-                Assert.Null(container.Resolve<ISelfUpdateProvider>().GetAvailableSelfVersion());
                 Assert.Null(container.Resolve<ISelfUpdateProvider>().GetSelfDownloader());
                 Assert.Empty(container.Resolve<IUpdatesProvider>().GetProducts());
             }

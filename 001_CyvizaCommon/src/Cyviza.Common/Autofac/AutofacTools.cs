@@ -25,5 +25,11 @@ namespace Cyviza.Common.Autofac
                     return obj;
                 }).As<T>();
         }
+
+        /// <summary> Registers the persister of <typeparamref name="T"/> on the file at <paramref name="filePath"/>. </summary>
+        public static void RegisterPersister<T>(this ContainerBuilder builder, string filePath)
+        {
+            builder.Register(c => new DataContractPersister<T>(filePath)).As<IPersist<T>>().AsSelf().SingleInstance();
+        }
     }
 }

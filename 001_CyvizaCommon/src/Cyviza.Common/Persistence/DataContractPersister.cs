@@ -1,22 +1,20 @@
-using System;
 using System.IO;
 using System.Runtime.Serialization;
 
 namespace Cyviza.Common.Persistence
 {
     /// <summary>
-    /// Persists one instance of <typeparamref name="T"/> as XML (DataContractSerializer), one file per type
-    /// in the Cyviza folder of the common application data folder.
+    /// Persists one instance of <typeparamref name="T"/> as XML (DataContractSerializer) in the file it is given.
     /// </summary>
     public class DataContractPersister<T> : IPersist<T>
     {
-        public DataContractPersister()
+        private readonly string _filePath;
+
+        public DataContractPersister(string filePath)
         {
-            FilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Cyviza", typeof(T).Name + ".xml");
+            _filePath = filePath;
             Load();
         }
-
-        public string FilePath { get; private set; }
 
         /// <summary>
         /// The persisted instance; null while nothing is stored.
@@ -25,13 +23,13 @@ namespace Cyviza.Common.Persistence
 
         public void Load()
         {
-            if (!File.Exists(FilePath))
+            if (!File.Exists(_filePath))
             {
                 Instance = default(T);
                 return;
             }
 
-            using (var stream = File.OpenRead(FilePath))
+            using (var stream = File.OpenRead(_filePath))
             {
                 Instance = (T)new DataContractSerializer(typeof(T)).ReadObject(stream);
             }
@@ -39,8 +37,8 @@ namespace Cyviza.Common.Persistence
 
         public void Save()
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
-            using (var stream = File.Create(FilePath))
+            Directory.CreateDirectory(Path.GetDirectoryName(_filePath));
+            using (var stream = File.Create(_filePath))
             {
                 new DataContractSerializer(typeof(T)).WriteObject(stream, Instance);
             }

@@ -11,13 +11,7 @@ namespace Cyviza.Common.ProgressReporting
 
         public MsiProgressEventArgs(int current, int total)
         {
-            Current = current;
-            Total = total;
             PercentComplete = total == 0 ? 0 : current * 100.0 / total;
         }
-
-        public int Current { get; private set; }
-
-        public int Total { get; private set; }
     }
 }

@@ -5,7 +5,5 @@ namespace Cyviza.Common.Test
     [MessageContract]
     public class DownloadRequest
     {
-        [MessageBodyMember]
-        public string FileName { get; set; }
     }
 }

@@ -1,24 +1,9 @@
-using System;
-using System.IO;
 using System.ServiceModel;
 
 namespace Cyviza.Common.Test
 {
     [MessageContract]
-    public class RemoteFileInfo : IDisposable
+    public class RemoteFileInfo
     {
-        [MessageHeader(MustUnderstand = true)]
-        public string FileName { get; set; }
-
-        [MessageHeader(MustUnderstand = true)]
-        public long Length { get; set; }
-
-        [MessageBodyMember(Order = 1)]
-        public Stream FileByteStream { get; set; }
-
-        public void Dispose()
-        {
-            FileByteStream?.Dispose();
-        }
     }
 }

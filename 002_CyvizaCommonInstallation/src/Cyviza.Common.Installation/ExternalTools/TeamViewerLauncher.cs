@@ -17,7 +17,7 @@ namespace Cyviza.Common.Installation.ExternalTools
         /// <returns>True, if the application <i>Cyviza_Fernwartung.exe</i> exists, false otherwise.</returns>
         public override bool CanLaunch()
         {
-            var fwExe = Path.Combine(InstallerHelper.GetProductInstallDir(CyvizaProductCode.Basiskomponenten), "Cyviza_Fernwartung.exe");
+            var fwExe = Executable;
             return File.Exists(fwExe);
         }
 
@@ -27,7 +27,7 @@ namespace Cyviza.Common.Installation.ExternalTools
         /// <returns>The launched <see cref="Process"/>.</returns>
         public override Process Launch()
         {
-            var fwExe = Path.Combine(InstallerHelper.GetProductInstallDir(CyvizaProductCode.Basiskomponenten), "Cyviza_Fernwartung.exe");
+            var fwExe = Executable;
             var p = Process.Start(fwExe);
             return p;
         }

@@ -11,6 +11,7 @@ namespace Cyviza.Common.Installation.Autofac.Modules
         protected override void Load(ContainerBuilder builder)
         {
             builder.RegisterPersistingClass(SystemMaintenanceConfiguration.CreateDefaultConfiguration);
+            builder.RegisterPersister<SystemMaintenanceConfiguration>(InstallerConsts.ControlCenterConfigurationFilePath);
 
             builder.Register(delegate(IComponentContext c)
             {

@@ -34,6 +34,8 @@ namespace Cyviza.Common.Installation.Autofac.Modules
 
             builder.RegisterPersistingClass<LicenceFilesSeenBeforeDictionaryV1>();
             builder.RegisterPersistingClass<LicenceFilesSeenBeforeDictionary>();
+            builder.RegisterPersister<LicenceFilesSeenBeforeDictionaryV1>(InstallerConsts.LicenceFilesSeenBeforeFilePathV1);
+            builder.RegisterPersister<LicenceFilesSeenBeforeDictionary>(InstallerConsts.LicenceFilesSeenBeforeFilePathV2);
 
             builder.RegisterType<HardlockUpdateDeterminator>();
             builder.RegisterType<ProductLicenceInfoUpdateDeterminator>();
