@@ -81,11 +81,16 @@ namespace Cyviza.Tests
                 Assert.Equal(new Version(3, 4, 5), selfUpdate.GetAvailableSelfVersion());
                 Assert.Equal(File.ReadAllBytes(served), receive(selfUpdate.GetSelfDownloader()));
                 File.Delete(served);
+                using (var source = container.Resolve<Func<UpdateSourceConfiguration, WebServiceUpdatesProviderProxy>>()(container.Resolve<UpdateSourceConfiguration>()))
+                    Assert.Equal("140-3000001", source.GetAvailableCloudContainers().Single().UniqueSerial);
                 var wrongPassword = new UpdateSourceConfiguration();
                 wrongPassword.WebServiceCredential.UserName = UpdateServiceFixture.User;
                 wrongPassword.WebServiceCredential.Password = "falsch";
                 using (var source = container.Resolve<Func<UpdateSourceConfiguration, WebServiceUpdatesProviderProxy>>()(wrongPassword))
+                {
                     Assert.False(source.IsValidCredential(source.Credential).Successful);
+                    Assert.False(source.Connect().Successful);
+                }
             }
 
             using (var container = _library.Container(ItemSource.Disabled))

@@ -21,6 +21,7 @@ namespace Cyviza.Common.Installation.Updating.WCF
         private readonly Func<IUpdatesProviderControlService> _wcfControlServiceFactory;
         private readonly Func<Owned<IUpdatesProviderStreamingService>> _wcfStreamingServiceFactory;
         private IUpdatesProviderControlService _controlService;
+        private SuccessStateMessage _connectState;
         private List<HardlockData> _licenceDataCache;
         private List<CyvizaMsiProductInfo> _productInfoCache;
         private List<PrerequisiteInfo> _prerequisitesCache;
@@ -54,12 +55,12 @@ namespace Cyviza.Common.Installation.Updating.WCF
             {
                 _controlService = _wcfControlServiceFactory();
                 _controlService.Credential = Credential;
-                _controlService.Connect();
+                _connectState = _controlService.Connect();
             }
 
             try
             {
-                var _ = _controlService.IsServiceInMaintenanceMode;
+                IsServiceInMaintenanceMode = _controlService.IsServiceInMaintenanceMode;
                 _log.Debug("ControlService instance is valid.");
             }
             catch (Exception e)
@@ -67,7 +68,7 @@ namespace Cyviza.Common.Installation.Updating.WCF
                 _log.Debug(e, "ControlService instance was not valid. Recreating it.");
                 _controlService = _wcfControlServiceFactory();
                 _controlService.Credential = Credential;
-                _controlService.Connect();
+                _connectState = _controlService.Connect();
             }
         }
 
@@ -81,6 +82,9 @@ namespace Cyviza.Common.Installation.Updating.WCF
                 return SuccessStateMessage.FalseMessage(Resources.CredentialRequired);
 
             validateControlService();
+            if (!_connectState.Successful)
+                return _connectState;
+
             Reload();
             return SuccessStateMessage.TrueMessage();
         }
@@ -209,6 +213,9 @@ namespace Cyviza.Common.Installation.Updating.WCF
 
         public IEnumerable<CmHardlockNumberContainerMapping> GetAvailableCloudContainers()
         {
+            if (!IsConnected)
+                Connect();
+
             validateControlService();
             return _cloudHardlockContainerMappings;
         }
@@ -233,12 +240,18 @@ namespace Cyviza.Common.Installation.Updating.WCF
 
         public IEnumerable<WorkshopParticipant> GetPendingWorkshopParticipants()
         {
+            if (!IsConnected)
+                Connect();
+
             validateControlService();
             return _workshopParticipants;
         }
 
         public bool AreAnyWorkshopsScheduled()
         {
+            if (!IsConnected)
+                Connect();
+
             validateControlService();
             return _areAnyWorkshopsScheduled;
         }
