@@ -46,12 +46,12 @@ namespace Cyviza.Tests
         }
 
         [Fact]
-        public void SetupProgramInstallerRunsTheProgramWithItsParameters()
+        public void SetupProgramInstallerRunsTheProgramWithItsParametersAndReportsAFailedExit()
         {
             var vc = PrerequisiteDictionary.Get(PrerequisiteItem.VC140x86);
             var program = Path.Combine(InstallerConsts.PrerequisitesRepositoryPath, vc.InstallerFileName);
             Directory.CreateDirectory(InstallerConsts.PrerequisitesRepositoryPath);
-            File.WriteAllText(program, "#!/bin/sh\necho \"$@\" >> \"$(dirname \"$0\")/calls.log\"\n");
+            File.WriteAllText(program, "#!/bin/sh\necho \"$@\" >> \"$(dirname \"$0\")/calls.log\"\n[ \"$1\" != /uninstall ]\n");
             File.SetUnixFileMode(program, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
 
             using (var container = _library.Container(ItemSource.Disabled))
@@ -60,6 +60,7 @@ namespace Cyviza.Tests
                 var installer = installers(PrerequisiteItem.VC140x86);
                 int finished = 0, failed = 0;
                 installer.Finished += (s, e) => finished++;
+                installer.Failed += (s, e) => failed++;
                 installer.Install();
                 installer.Repair();
                 installer.Remove();
@@ -70,7 +71,7 @@ namespace Cyviza.Tests
 
                 Assert.Equal(new[] { vc.InstallParameters, vc.RepairParameters, vc.RemoveParameters },
                     File.ReadAllLines(Path.Combine(InstallerConsts.PrerequisitesRepositoryPath, "calls.log")));
-                Assert.Equal((3, 1), (finished, failed));
+                Assert.Equal((2, 2), (finished, failed));
             }
         }
 

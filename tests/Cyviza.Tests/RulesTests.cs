@@ -1,14 +1,16 @@
 using System;
 using System.IO;
 using System.Linq;
+using Cyviza.Common.Extensions;
 using Cyviza.Common.Installation;
 using Cyviza.Common.Installation.Licencing;
 using Cyviza.Common.Installation.Licencing.LegacyHardlock;
+using Cyviza.Common.IO;
 using Xunit;
 
 namespace Cyviza.Tests
 {
-    /// <summary> The rules the licence jobs rest on. </summary>
+    /// <summary> The rules the licence jobs and the file transfer rest on. </summary>
     public class RulesTests
     {
         [Fact]
@@ -62,7 +64,32 @@ namespace Cyviza.Tests
             Assert.False(licences.IsUpdate(null, newer));
             Assert.False(licences.IsUpdate(current, TestData.Licence(1234, 6, CyvizaProductCode.WERT, new DateTime(2026, 1, 1))));
             Assert.False(licences.IsUpdate(current, TestData.Licence(1234, 5, CyvizaProductCode.SUMLIN, new DateTime(2026, 1, 1))));
-            Assert.Equal(new[] { newer }, licences.GetUpdates(new[] { current }, new[] { newer, TestData.Licence(1234, 5, CyvizaProductCode.SUMLIN, new DateTime(2026, 1, 1)) }));
+            Assert.Equal(new[] { newer }, licences.GetUpdates(new[] { TestData.Licence(1234, 6, CyvizaProductCode.WERT, new DateTime(2027, 1, 1)), current },
+                new[] { newer, TestData.Licence(1234, 5, CyvizaProductCode.SUMLIN, new DateTime(2026, 1, 1)) }));
+        }
+
+        private class Settings
+        {
+            public string Name { get; set; }
+        }
+
+        [Fact]
+        public void NullToDefaultFillsAStringWithoutDefaultValue()
+        {
+            var settings = new Settings();
+            settings.NullToDefaultRecursive();
+            Assert.Equal(string.Empty, settings.Name);
+        }
+
+        [Fact]
+        public void TimeRemainingIsUnknownUntilAConsideredChunkTransferedData()
+        {
+            var stats = new TransferStats(100, new TransferParameters { NoChunksToConsider = 2 });
+            Assert.Equal((TimeSpan.MaxValue, DateTime.MaxValue), (stats.TimeRemaining, stats.TransferCompleteDate));
+            stats.AddChunk(0, TimeSpan.FromSeconds(1));
+            Assert.Equal(TimeSpan.MaxValue, stats.TimeRemaining);
+            stats.AddChunk(50, TimeSpan.FromSeconds(1));
+            Assert.Equal(TimeSpan.FromSeconds(2), stats.TimeRemaining);
         }
 
         [Fact]

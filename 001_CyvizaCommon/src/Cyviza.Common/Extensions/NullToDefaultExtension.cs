@@ -11,7 +11,7 @@ namespace Cyviza.Common.Extensions
         /// <summary>
         /// Iterates over all public writable properties of an object and it's nested childs and fills null
         /// values with defaults. If a "DefaultValueAttribute" is found, it's used; otherwise the parameterless
-        /// constructor of the type is called and assigned.
+        /// constructor of the type is called and assigned (an empty string for a string).
         /// </summary>
         public static void NullToDefaultRecursive(this object obj)
         {
@@ -35,7 +35,7 @@ namespace Cyviza.Common.Extensions
 
                         if (attribs.Length == 0)
                         {
-                            var defValue = Activator.CreateInstance(prop.PropertyType);
+                            var defValue = prop.PropertyType == typeof(string) ? string.Empty : Activator.CreateInstance(prop.PropertyType);
                             prop.SetValue(obj, defValue, null);
                         }
                         else

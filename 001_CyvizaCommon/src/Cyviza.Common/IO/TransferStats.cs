@@ -77,6 +77,10 @@ namespace Cyviza.Common.IO
             {
                 double rate = this.TransferRateForConsideredChunks;
 
+                // nothing transfered in the considered chunks yet: the time remaining is not known
+                if (double.IsNaN(rate) || rate == 0)
+                    return TimeSpan.MaxValue;
+
                 return TimeSpan.FromSeconds(this.BytesRemaining / rate);
             }
         }
@@ -85,7 +89,9 @@ namespace Cyviza.Common.IO
         {
             get
             {
-                return DateTime.Now + this.TimeRemaining;
+                TimeSpan timeRemaining = this.TimeRemaining;
+
+                return timeRemaining == TimeSpan.MaxValue ? DateTime.MaxValue : DateTime.Now + timeRemaining;
             }
         }
     }

@@ -12,7 +12,7 @@ namespace Cyviza.Common.Installation.Licencing
         {
             foreach(var updatingCandidate in updatingCandidates)
             {
-                var currentItem = currentItems.FirstOrDefault((item) => item.CyvizaProductCode == updatingCandidate.CyvizaProductCode && item.LicenceProtectionInterface == updatingCandidate.LicenceProtectionInterface);
+                var currentItem = currentItems.FirstOrDefault((item) => item.CyvizaProductCode == updatingCandidate.CyvizaProductCode && item.LicenceProtectionInterface == updatingCandidate.LicenceProtectionInterface && item.HardlockNumber.Equals(updatingCandidate.HardlockNumber));
                 if(IsUpdate(currentItem, updatingCandidate))
                     yield return updatingCandidate;
             }

@@ -64,6 +64,10 @@ namespace Cyviza.Common.Installation.WindowsInstaller
                 // Wait for setup processing
                 proc.WaitForExit();
 
+                // 3010: done, the system has to be restarted (the setups run with /norestart)
+                if (proc.ExitCode != 0 && proc.ExitCode != 3010)
+                    throw new Exception($"{Path.GetFileName(InstallerPath)} {arguments} endete mit dem Fehlercode {proc.ExitCode}.");
+
                 OnFinished(new MsiProgressEventArgs(100, 100));
             }
             catch (Exception e)
