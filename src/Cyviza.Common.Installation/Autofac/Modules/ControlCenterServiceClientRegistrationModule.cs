@@ -18,7 +18,7 @@ namespace Cyviza.Common.Installation.Autofac.Modules
 
             builder.Register<IControlCenterService>(c =>
                 {
-                    var format = new InstanceContext(c.Resolve<DummyCallbackImpl>());
+                    var instanceContext = new InstanceContext(c.Resolve<DummyCallbackImpl>());
 
                     // define the duplex channel (netTcpBinding) for WCF interprocess wcf communication.
                     var binding = new System.ServiceModel.NetTcpBinding();
@@ -34,7 +34,7 @@ namespace Cyviza.Common.Installation.Autofac.Modules
                     Int32 port = InstallerHelper.GetUsedControlCenterServicePort();
 
                     var channelFactory = new DuplexChannelFactory<IControlCenterService>(
-                        format,
+                        instanceContext,
                         binding,
                         new EndpointAddress(String.Format(InstallerConsts.ControlCenterServiceEndpoint, port)))
                     {
@@ -45,7 +45,7 @@ namespace Cyviza.Common.Installation.Autofac.Modules
                     };
 
                     IControlCenterService clientChannel = channelFactory.CreateChannel();
-                    ((IContextChannel)(object)clientChannel).OperationTimeout = TimeSpan.FromDays(1);
+                    ((IContextChannel)clientChannel).OperationTimeout = TimeSpan.FromDays(1);
 
                     return clientChannel;
                 }
