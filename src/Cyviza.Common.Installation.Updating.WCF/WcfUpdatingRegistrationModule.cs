@@ -27,7 +27,7 @@ namespace Cyviza.Common.Installation.Updating.WCF
             {
                 var binding = new BasicHttpBinding
                 {
-                    MaxReceivedMessageSize = 2147483647,
+                    MaxReceivedMessageSize = int.MaxValue,
                     MessageEncoding = WSMessageEncoding.Mtom,
                     TransferMode = TransferMode.Streamed,
                     OpenTimeout = TimeSpan.FromMinutes(10),
@@ -61,7 +61,7 @@ namespace Cyviza.Common.Installation.Updating.WCF
             {
                 var binding = new BasicHttpBinding
                 {
-                    MaxReceivedMessageSize = 2147483647,
+                    MaxReceivedMessageSize = int.MaxValue,
                     MessageEncoding = WSMessageEncoding.Mtom,
                     TransferMode = TransferMode.Streamed,
                     OpenTimeout = TimeSpan.FromMinutes(10),
