@@ -79,8 +79,8 @@ namespace Cyviza.ControlCenter.Downloader
         }
 
         private static void buildContainer() {
-            ContainerBuilder b = new ContainerBuilder();
-            b.RegisterAssemblyModules(typeof(PersisterRegistrationModule).Assembly,
+            ContainerBuilder builder = new ContainerBuilder();
+            builder.RegisterAssemblyModules(typeof(PersisterRegistrationModule).Assembly,
               typeof(ConfigurationRegistrationModule).Assembly,
               typeof(WcfUpdatingRegistrationModule).Assembly);
 
@@ -88,8 +88,8 @@ namespace Cyviza.ControlCenter.Downloader
             conf.WebServiceCredential.UserName = _options.UserName;
             conf.WebServiceCredential.Password = _options.Password;
             conf.Source = ItemSource.WebService;
-            b.RegisterInstance(conf).As<UpdateSourceConfiguration>();
-            _container = b.Build();
+            builder.RegisterInstance(conf).As<UpdateSourceConfiguration>();
+            _container = builder.Build();
         }
 
         static void Main(string[] args)
@@ -113,7 +113,7 @@ namespace Cyviza.ControlCenter.Downloader
                 {
                     _log.Error(parser.UsageInfo.GetErrorsAsString(_parserWidth));
                     _log.Info("Command line: {0}", Environment.CommandLine);
-                    Environment.ExitCode = 1;
+                    Environment.ExitCode = (int)ExitCodes.InvalidParameter;
                 }
                 Environment.Exit(Environment.ExitCode); 
             }
@@ -170,19 +170,19 @@ namespace Cyviza.ControlCenter.Downloader
                     _log.Info("Alle neuen Programme heruntergeladen.");
 
                     _log.Info("Herunterladen der Lizenzdaten.");
-                    foreach (var hla in provider.Value.GetHardlockDatas()) {
-                        var lizenzdateiName = Path.GetFileName(hla.HardlockSourceFile);
+                    foreach (var hardlockData in provider.Value.GetHardlockDatas()) {
+                        var lizenzdateiName = Path.GetFileName(hardlockData.HardlockSourceFile);
                         var localLizenzdatei = Path.Combine(licenceDataTarget, lizenzdateiName);
                         if (File.Exists(localLizenzdatei)) { 
-                            var lokaleLizenzd = new ZippedLegacyHardlockDataProvider(localLizenzdatei).GetHardlockData();
-                            if (!lokaleLizenzd.HardlockFileCreated.IsOlderThan(hla.HardlockFileCreated)) {
+                            var lokaleLizenzdaten = new ZippedLegacyHardlockDataProvider(localLizenzdatei).GetHardlockData();
+                            if (!lokaleLizenzdaten.HardlockFileCreated.IsOlderThan(hardlockData.HardlockFileCreated)) {
                                 // Lokale Lizenzdatei ist aktuell!
                                 _log.Info($"Lizenzdatei {lizenzdateiName} ist lokal bereits aktuell.");
                                 continue;
                             }
                         }
                         _log.Info($"Lade Lizenzdatei {lizenzdateiName}");
-                        using (WcfFileTransfer lizenzdownload = provider.Value.GetHardlockDataDownloader(hla.HardlockNumber)) {
+                        using (WcfFileTransfer lizenzdownload = provider.Value.GetHardlockDataDownloader(hardlockData.HardlockNumber)) {
                             lizenzdownload.LocalFile = localLizenzdatei;
                             lizenzdownload.UseTempTransferBuffer = false;
                             lizenzdownload.ProgressCallback = downloaderReportProgress;
@@ -192,16 +192,16 @@ namespace Cyviza.ControlCenter.Downloader
                     _log.Info("Alle neuen Lizenzdaten heruntergeladen.");
 
                     _log.Info("Herunterladen der Cloud-Lizenzen.");
-                    var tempCmCloudFolder = Path.Combine(licenceDataTarget, "CmCloud");
+                    var cmCloudFolder = Path.Combine(licenceDataTarget, InstallerConsts.CodeMeterCloudSubFolder);
                     _log.Info("Lösche alte Cloud-Lizenzen");
-                    if (Directory.Exists(tempCmCloudFolder)) Directory.Delete(tempCmCloudFolder, true);
-                    Directory.CreateDirectory(tempCmCloudFolder);
-                    foreach (CmHardlockNumberContainerMapping tmpAccessdata in provider.Value.GetAvailableCloudContainers())
+                    if (Directory.Exists(cmCloudFolder)) Directory.Delete(cmCloudFolder, true);
+                    Directory.CreateDirectory(cmCloudFolder);
+                    foreach (CmHardlockNumberContainerMapping cloudContainer in provider.Value.GetAvailableCloudContainers())
                     {
-                        using (WcfFileTransfer lizenzdownload = provider.Value.GetCmCloudCredentialDownloader(tmpAccessdata))
+                        using (WcfFileTransfer lizenzdownload = provider.Value.GetCmCloudCredentialDownloader(cloudContainer))
                         {
-                            _log.Info($"Lade Cloud-Lizenz für {tmpAccessdata.HardlockNumber.Kundennummer}_{tmpAccessdata.HardlockNumber.HardlockModulnummer} ({lizenzdownload.RemoteFileName})");
-                            lizenzdownload.LocalFile = Path.Combine(tempCmCloudFolder, $"{tmpAccessdata.HardlockNumber.Kundennummer}_{tmpAccessdata.HardlockNumber.HardlockModulnummer}", Path.GetFileName(lizenzdownload.RemoteFileName));
+                            _log.Info($"Lade Cloud-Lizenz für {cloudContainer.HardlockNumber.Kundennummer}_{cloudContainer.HardlockNumber.HardlockModulnummer} ({lizenzdownload.RemoteFileName})");
+                            lizenzdownload.LocalFile = Path.Combine(cmCloudFolder, $"{cloudContainer.HardlockNumber.Kundennummer}_{cloudContainer.HardlockNumber.HardlockModulnummer}", Path.GetFileName(lizenzdownload.RemoteFileName));
                             lizenzdownload.UseTempTransferBuffer = false;
                             lizenzdownload.ProgressCallback = downloaderReportProgress;
                             lizenzdownload.Receive();
