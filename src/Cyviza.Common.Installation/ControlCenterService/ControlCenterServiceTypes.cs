@@ -207,15 +207,13 @@ namespace Cyviza.Common.Installation.ControlCenterService
                     sddl += newEntry;
                 }
 
-                string modifiedSddl = sddl;
-
                 // Log the SDDL after modification.
-                _logger.Debug("New DACL SDDL to apply: " + modifiedSddl);
+                _logger.Debug("New DACL SDDL to apply: " + sddl);
 
                 // Convert the modified SDDL back into a binary security descriptor.
                 IntPtr pModifiedSD;
                 uint modifiedSDSize;
-                if (!ConvertStringSecurityDescriptorToSecurityDescriptor(modifiedSddl, SDDL_REVISION_1, out pModifiedSD, out modifiedSDSize))
+                if (!ConvertStringSecurityDescriptorToSecurityDescriptor(sddl, SDDL_REVISION_1, out pModifiedSD, out modifiedSDSize))
                 {
                     _logger.Error("ConvertStringSecurityDescriptorToSecurityDescriptor failed: " + Marshal.GetLastWin32Error());
                     CloseServiceHandle(service);

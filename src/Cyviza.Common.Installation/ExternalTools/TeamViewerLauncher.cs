@@ -17,8 +17,7 @@ namespace Cyviza.Common.Installation.ExternalTools
         /// <returns>True, if the application <i>Cyviza_Fernwartung.exe</i> exists, false otherwise.</returns>
         public override bool CanLaunch()
         {
-            var fwExe = Executable;
-            return File.Exists(fwExe);
+            return File.Exists(Executable);
         }
 
         /// <summary>
@@ -27,9 +26,7 @@ namespace Cyviza.Common.Installation.ExternalTools
         /// <returns>The launched <see cref="Process"/>.</returns>
         public override Process Launch()
         {
-            var fwExe = Executable;
-            var p = Process.Start(fwExe);
-            return p;
+            return Process.Start(Executable);
         }
     }
 }

@@ -36,16 +36,13 @@ namespace Cyviza.Common.Installation.Licencing
 
         public override String ToString()
         {
-            var kundennummer        = Kundennummer;
-            var hardlockModulnummer = HardlockModulnummer;
-
-            if(kundennummer == 0 && hardlockModulnummer == 0)
+            if(Kundennummer == 0 && HardlockModulnummer == 0)
                 return "Kein Hardlock";
 
             if(SubCode == 0)
-                return $"{kundennummer}/{hardlockModulnummer}";
+                return $"{Kundennummer}/{HardlockModulnummer}";
 
-            return $"{kundennummer}/{hardlockModulnummer}.{SubCode}";
+            return $"{Kundennummer}/{HardlockModulnummer}.{SubCode}";
         }
 
         public bool Equals(HardlockNumber other)
