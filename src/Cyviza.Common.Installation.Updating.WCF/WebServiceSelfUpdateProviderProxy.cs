@@ -22,18 +22,18 @@ namespace Cyviza.Common.Installation.Updating.WCF
 
         public Version GetAvailableSelfVersion()
         {
-            using (var lifetimeScopeWcfControlService = _wcfSelfUpdateServiceFactory())
+            using (var lifetime = _wcfSelfUpdateServiceFactory())
             {
-                var selfUpdateService = lifetimeScopeWcfControlService.Value;
+                var selfUpdateService = lifetime.Value;
                 return selfUpdateService.GetAvailableSelfVersion();
             }
         }
 
         public WcfFileTransfer GetSelfDownloader()
         {
-            using (var lifetimeScopeWcfControlService = _wcfSelfUpdateServiceFactory())
+            using (var lifetime = _wcfSelfUpdateServiceFactory())
             {
-                var selfUpdateService = lifetimeScopeWcfControlService.Value;
+                var selfUpdateService = lifetime.Value;
                 return selfUpdateService.GetSelfDownloader();
             }
         }
