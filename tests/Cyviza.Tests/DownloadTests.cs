@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Cyviza.Tests
 {
-    /// <summary> The Downloader's jobs 2 to 6, run as a process against the update web service stand-in. </summary>
+    /// <summary> The Downloader's downloads and its errors, run as a process against the update web service stand-in. </summary>
     public class DownloadTests : IClassFixture<UpdateServiceFixture>
     {
         private readonly UpdateServiceFixture _service;

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Cyviza.Tests
 {
-    /// <summary> Job 10: cached, installed and remote products sorted into categories, and licence eligibility. </summary>
+    /// <summary> Cached, installed and remote products sorted into categories, and licence eligibility. </summary>
     [Collection("Library")]
     public class InstallationStateTests
     {

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Cyviza.Tests
 {
-    /// <summary> Job 11: the MSI and setup program installers, and the prerequisites' applicability checks. </summary>
+    /// <summary> The MSI and setup program installers, and the prerequisites' applicability checks. </summary>
     [Collection("Library")]
     public class InstallerTests
     {

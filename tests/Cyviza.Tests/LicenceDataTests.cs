@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Cyviza.Tests
 {
-    /// <summary> Job 9: the licence data manager on the local licence zips, the install folder and the update source. </summary>
+    /// <summary> The licence data manager on the local licence zips, the install folder and the update source. </summary>
     [Collection("Library")]
     public class LicenceDataTests
     {

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Cyviza.Tests
 {
-    /// <summary> The rules the licence jobs and the file transfer rest on. </summary>
+    /// <summary> The rules the licence data and the file transfer rest on. </summary>
     public class RulesTests
     {
         [Fact]

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Cyviza.Tests
 {
-    /// <summary> Jobs 12 and 13: external tools, the CodeMeter helpers and the ControlCenter service client. </summary>
+    /// <summary> External tools, the CodeMeter helpers and the ControlCenter service client. </summary>
     [Collection("Library")]
     public class ToolsTests
     {

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Cyviza.Tests
 {
-    /// <summary> Jobs 7 and 8: the shared-folder and web-service update sources and the self update. </summary>
+    /// <summary> The shared-folder and web-service update sources and the self update. </summary>
     [Collection("Library")]
     public class UpdateSourceTests
     {
