@@ -65,7 +65,7 @@ namespace Cyviza.Common.Installation
             pis._RemoteUpdates.AddRange(_updatesDeterminator.GetUpdates(pis._Installed, pis._Remote));
 
             foreach (var remoteUpdate in pis._RemoteUpdates)
-                if (pis._Installed.First(_ => _.CyvizaProductCode == remoteUpdate.CyvizaProductCode)
+                if (pis._Installed.First(installedProduct => installedProduct.CyvizaProductCode == remoteUpdate.CyvizaProductCode)
                         .CyvizaCriticalUpdateRevision < remoteUpdate.CyvizaCriticalUpdateRevision)
                     pis._RemoteCriticalUpdates.Add(remoteUpdate);
 
