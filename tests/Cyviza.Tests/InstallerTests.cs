@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading.Tasks;
 using Autofac;
 using Cyviza.Common.Installation;
 using Cyviza.Common.Installation.Prerequisites;
@@ -46,12 +47,12 @@ namespace Cyviza.Tests
         }
 
         [Fact]
-        public void SetupProgramInstallerRunsTheProgramWithItsParametersAndReportsAFailedExit()
+        public async Task SetupProgramInstallerRunsTheProgramWithItsParametersAndReportsAFailedExit()
         {
             var vc = PrerequisiteDictionary.Get(PrerequisiteItem.VC140x86);
             var program = Path.Combine(InstallerConsts.PrerequisitesRepositoryPath, vc.InstallerFileName);
             Directory.CreateDirectory(InstallerConsts.PrerequisitesRepositoryPath);
-            File.WriteAllText(program, "#!/bin/sh\necho \"$@\" >> \"$(dirname \"$0\")/calls.log\"\n[ \"$1\" != /uninstall ]\n");
+            File.WriteAllText(program, "#!/bin/sh\necho \"$@\" >> \"$(dirname \"$0\")/calls.log\"\nhead -c 100000 /dev/zero\n[ \"$1\" != /uninstall ]\n");
             File.SetUnixFileMode(program, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
 
             using (var container = _library.Container(ItemSource.Disabled))
@@ -61,7 +62,7 @@ namespace Cyviza.Tests
                 int finished = 0, failed = 0;
                 installer.Finished += (s, e) => finished++;
                 installer.Failed += (s, e) => failed++;
-                installer.Install();
+                await Task.Run(installer.Install).WaitAsync(TimeSpan.FromMinutes(1));
                 installer.Repair();
                 installer.Remove();
 

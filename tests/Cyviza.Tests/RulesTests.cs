@@ -68,6 +68,15 @@ namespace Cyviza.Tests
                 new[] { newer, TestData.Licence(1234, 5, CyvizaProductCode.SUMLIN, new DateTime(2026, 1, 1)) }));
         }
 
+        [Fact]
+        public void LicenceInfosOfTheSameLicenceFileAreOneWhateverTheCaseOfTheirHash()
+        {
+            var licence = TestData.Licence(1234, 5, CyvizaProductCode.WERT, new DateTime(2026, 1, 1));
+            var sameFile = TestData.Licence(1234, 5, CyvizaProductCode.WERT, new DateTime(2026, 1, 1));
+            sameFile.LicenceFileSHA1 = licence.LicenceFileSHA1.ToLowerInvariant();
+            Assert.Single(new[] { licence, sameFile }.Distinct());
+        }
+
         private class Settings
         {
             public string Name { get; set; }

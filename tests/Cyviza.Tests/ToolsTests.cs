@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
 using Autofac;
 using Cyviza.Common.Installation;
 using Cyviza.Common.Installation.ControlCenterService;
@@ -79,7 +80,9 @@ namespace Cyviza.Tests
                 {
                     var service = (IClientChannel)container.Resolve<IControlCenterService>();
                     Assert.Equal(new Uri($"net.tcp://localhost:{port}/CyvizaControlCenterService_v2"), service.RemoteAddress.Uri);
+                    var channelFactory = (ICommunicationObject)service.GetProperty<IChannelFactory>();
                     service.Abort();
+                    Assert.Equal(CommunicationState.Closed, channelFactory.State);
                 }
             }
             Directory.Delete(serviceKey, true);

@@ -108,7 +108,7 @@ namespace Cyviza.Common.Installation.Licencing
 
         public override int GetHashCode()
         {
-            return LicenceFileSHA1.GetHashCode();
+            return StringComparer.InvariantCultureIgnoreCase.GetHashCode(LicenceFileSHA1);
         }
     }
 }

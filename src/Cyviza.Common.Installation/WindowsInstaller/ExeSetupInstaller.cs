@@ -52,7 +52,7 @@ namespace Cyviza.Common.Installation.WindowsInstaller
                 UseShellExecute = false
             };
 
-            var proc = new Process {StartInfo = processStartInfo};
+            using var proc = new Process {StartInfo = processStartInfo};
 
             try
             {
@@ -60,6 +60,9 @@ namespace Cyviza.Common.Installation.WindowsInstaller
 
                 // Start process
                 proc.Start();
+
+                // Read the setup's output, so that it cannot block on a full pipe
+                proc.StandardOutput.ReadToEnd();
 
                 // Wait for setup processing
                 proc.WaitForExit();

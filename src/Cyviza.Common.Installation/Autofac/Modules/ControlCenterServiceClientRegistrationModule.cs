@@ -46,6 +46,8 @@ namespace Cyviza.Common.Installation.Autofac.Modules
 
                     IControlCenterService clientChannel = channelFactory.CreateChannel();
                     ((IContextChannel)clientChannel).OperationTimeout = TimeSpan.FromDays(1);
+                    // the factory serves this channel alone: close it with the channel
+                    ((IContextChannel)clientChannel).Closed += (sender, args) => channelFactory.Close();
 
                     return clientChannel;
                 }
