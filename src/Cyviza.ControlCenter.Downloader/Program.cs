@@ -123,7 +123,7 @@ namespace Cyviza.ControlCenter.Downloader
                 runDownloadJob();
             } catch (Exception ex) {
                 _log.Error(ex.Message);
-                Environment.Exit((int)ex.Data[EX_EXITCODE_KEY]);
+                Environment.Exit(Convert.ToInt32(ex.Data[EX_EXITCODE_KEY] ?? ExitCodes.OtherError));
             }
         }
 
