@@ -65,7 +65,9 @@ namespace Cyviza.Common.Diagnostics
                             continue;
                         }
                         int procID = Convert.ToInt32(record.GetPropertyValue("ProcessId"));
-                        yield return Process.GetProcessById(procID);
+                        var process = getRunningProcess(procID);
+                        if (process != null)
+                            yield return process;
                     }
                 }
             }
@@ -93,13 +95,30 @@ namespace Cyviza.Common.Diagnostics
                             continue;
                         }
 
-                        if (execPath.Contains(fileName, StringComparison.OrdinalIgnoreCase))
+                        if (Path.GetFileNameWithoutExtension(execPath).Equals(Path.GetFileNameWithoutExtension(fileName), StringComparison.OrdinalIgnoreCase))
                         {
                             int procID = Convert.ToInt32(record.GetPropertyValue("ProcessId"));
-                            yield return Process.GetProcessById(procID);
+                            var process = getRunningProcess(procID);
+                            if (process != null)
+                                yield return process;
                         }
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// The process with the given id; null when it has exited since the query.
+        /// </summary>
+        private static Process getRunningProcess(int procID)
+        {
+            try
+            {
+                return Process.GetProcessById(procID);
+            }
+            catch (ArgumentException)
+            {
+                return null;
             }
         }
 

@@ -37,7 +37,7 @@ namespace Cyviza.Common.Persistence
 
         public void Save()
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(_filePath));
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(_filePath)));
             using (var stream = File.Create(_filePath))
             {
                 new DataContractSerializer(typeof(T)).WriteObject(stream, Instance);
