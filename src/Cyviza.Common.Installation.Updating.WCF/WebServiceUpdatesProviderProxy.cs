@@ -22,6 +22,7 @@ namespace Cyviza.Common.Installation.Updating.WCF
         private readonly Func<Owned<IUpdatesProviderStreamingService>> _wcfStreamingServiceFactory;
         private IUpdatesProviderControlService _controlService;
         private SuccessStateMessage _connectState;
+        private ClearTextCredential _credential;
         private List<HardlockData> _licenceDataCache;
         private List<CyvizaMsiProductInfo> _productInfoCache;
         private List<PrerequisiteInfo> _prerequisitesCache;
@@ -97,7 +98,17 @@ namespace Cyviza.Common.Installation.Updating.WCF
         public bool IsConnected { get; private set; }
         public bool IsServiceInMaintenanceMode { get; private set; }
 
-        public ClearTextCredential Credential { get; set; }
+        public ClearTextCredential Credential
+        {
+            get { return _credential; }
+            set
+            {
+                _credential = value;
+                // the control service's session holds the credential it was connected with: connect anew
+                _controlService = null;
+                IsConnected = false;
+            }
+        }
 
         public IEnumerable<CyvizaMsiProductInfo> GetProducts()
         {

@@ -90,6 +90,8 @@ namespace Cyviza.Tests
                 {
                     Assert.False(source.IsValidCredential(source.Credential).Successful);
                     Assert.False(source.Connect().Successful);
+                    source.Credential = container.Resolve<UpdateSourceConfiguration>().WebServiceCredential;
+                    Assert.True(source.Connect().Successful);
                 }
             }
 
